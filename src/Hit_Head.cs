@@ -29,7 +29,7 @@ public class Hit_Head : AS_BulletHiter
         float distance = Vector3.Distance(bullet.pointShoot, hit.point);
         Vector3 direction = bullet.pointShoot - hit.point;
 
-        if (damageManager)
+        if (_damageManager)
         {
             _damageManager.ApplyDamage(DamageHitValue, distance, direction);
             GamePlayController g = (GamePlayController)FindObjectOfType(typeof(GamePlayController));

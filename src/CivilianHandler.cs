@@ -64,13 +64,13 @@ public AudioClip[] MaleHelpVoice;
 		if(IsMale)
 		{
 			helpRand = Random.Range(0,MaleHelpVoice.Length);
-			if(Camera.main)
+			if(Camera.main && PlayerPrefs.GetString("Sounds").Equals("True"))
 			AudioSource.PlayClipAtPoint(MaleHelpVoice[helpRand], Camera.main.transform.position);
 		}
 		else
 		{
 			helpRand = Random.Range(0,FemaleHelpVoice.Length);
-			if(Camera.main)
+			if(Camera.main && PlayerPrefs.GetString("Sounds").Equals("True"))
 			AudioSource.PlayClipAtPoint(FemaleHelpVoice[helpRand], Camera.main.transform.position);
 		}
 

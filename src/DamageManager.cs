@@ -53,7 +53,7 @@ Player = GameObject.FindGameObjectWithTag("Player");
 
 if(Player != null)
 {
-    if(trainEnemyBehaviour.EnemyType != TrainEnemyBehaviour.Type.Hijacking)
+    if(trainEnemyBehaviour != null && trainEnemyBehaviour.EnemyType != TrainEnemyBehaviour.Type.Hijacking)
     {
         // Runs after movement each frame so the bar faces the player's current position.
         HealthBar.transform.parent.transform.LookAt(Player.transform);

@@ -47,7 +47,7 @@ public class EnimHeliControll : MonoBehaviour {
 	void Update () 
 	{
 		if (IsStartDieAnim) {
-			transform.eulerAngles = new Vector3 (Mathf.MoveTowards (transform.eulerAngles.x, -5.1909f, Time.deltaTime*12.5f), Mathf.MoveTowards (transform.eulerAngles.y, -5.0833f, Time.deltaTime*12.5f), Mathf.MoveTowards (transform.eulerAngles.z, 12.5f, Time.deltaTime*12.5f));
+			transform.eulerAngles = new Vector3 (Mathf.MoveTowardsAngle (transform.eulerAngles.x, -5.1909f, Time.deltaTime*12.5f), Mathf.MoveTowardsAngle (transform.eulerAngles.y, -5.0833f, Time.deltaTime*12.5f), Mathf.MoveTowardsAngle (transform.eulerAngles.z, 12.5f, Time.deltaTime*12.5f));
 			transform.position = Vector3.MoveTowards (transform.position, HeliStartPoint, Time.deltaTime * 17.5f);
 		}
 	}
@@ -105,7 +105,9 @@ public class EnimHeliControll : MonoBehaviour {
 				HumVee.GetComponent<Rigidbody> ().AddForce (15f, 2.5f, 2.5f,ForceMode.Impulse);
 				HumVee.GetComponent<Rigidbody> ().AddTorque (1, 1, 1, ForceMode.Impulse);
 				HumVee.transform.GetChild (0).gameObject.SetActive (true);
-				AudioSource.PlayClipAtPoint(HumveeBlastSound,Camera.main.transform.position);
+				if (PlayerPrefs.GetString ("Sounds").Equals ("True")) {
+					AudioSource.PlayClipAtPoint(HumveeBlastSound,Camera.main.transform.position);
+				}
 			}
 		}
 	}

@@ -296,20 +296,20 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 	public void KillAndDie()
 	{
 		Civilian.GetComponent<Animator>().SetTrigger("Die1");
+		trainEnimController.PlayShootOfHijacking();
 		if(PlayerPrefs.GetString("Sounds").Equals("True"))
 		{
 			AudioSource.PlayClipAtPoint(HijackingFire,Camera.main.transform.position);
 			PlayDieSound();
-			trainEnimController.PlayShootOfHijacking();
-		}
 
-		if(Ismale)
-		{
-			AudioSource.PlayClipAtPoint(MaleDieSound,Camera.main.transform.position);
-		}
-		else
-		{
-			AudioSource.PlayClipAtPoint(FemaleDieSound,Camera.main.transform.position);
+			if(Ismale)
+			{
+				AudioSource.PlayClipAtPoint(MaleDieSound,Camera.main.transform.position);
+			}
+			else
+			{
+				AudioSource.PlayClipAtPoint(FemaleDieSound,Camera.main.transform.position);
+			}
 		}
 		CivilianHandler temp = FindObjectOfType<CivilianHandler>();
 		if(temp!=null)

@@ -189,7 +189,8 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation.eulerAngles = value; }
+			// As in the engine, angles read back within 0 to 360.
+			set { rotation.eulerAngles = new Vector3((value.x % 360 + 360) % 360, (value.y % 360 + 360) % 360, (value.z % 360 + 360) % 360); }
 		}
 
 		public Transform parent
@@ -273,6 +274,12 @@ namespace UnityEngine
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
 			return MathF.Abs(target - current) <= maxDelta ? target : current + MathF.Sign(target - current) * maxDelta;
+		}
+
+		// Turns the short way round, across 360 to 0 where that is nearer.
+		public static float MoveTowardsAngle(float current, float target, float maxDelta)
+		{
+			return MoveTowards(current, current + ((target - current) % 360 + 540) % 360 - 180, maxDelta);
 		}
 	}
 

@@ -86,7 +86,7 @@ public class GameTests
 			Play(0.1f);
 		Assert.Contains(patrol.Positions, p => Vector3.Distance(p.position, patrol.transform.position) <= 0.05f);
 		Vector3 toPlayer = patrol.Player.transform.position - patrol.transform.position;
-		Assert.Equal(MathF.Atan2(toPlayer.x, toPlayer.z) * 180 / MathF.PI, patrol.transform.eulerAngles.y, 3);
+		Assert.Equal((MathF.Atan2(toPlayer.x, toPlayer.z) * 180 / MathF.PI + 360) % 360, patrol.transform.eulerAngles.y, 3);
 		Play(0.7f);
 		Assert.Equal(1, Bullets());
 		Play(0.1f);
@@ -144,6 +144,12 @@ public class GameTests
 		Play(0.1f);
 		Assert.True(walker);
 		Assert.Equal(0, Game().Score);
+
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		new GameObject("Crate").AddComponent<DamageManager>();
+		Play(0.1f);
+		Assert.DoesNotContain("Exception", output.ToString());
 	}
 
 	[Fact]
@@ -196,6 +202,9 @@ public class GameTests
 		float y = heli.transform.position.y;
 		Play(0.5f);
 		Assert.True(heli.transform.position.y > y);
+		Play(1);
+		Assert.Equal(354.81f, heli.transform.eulerAngles.x, 2);
+		Assert.Equal(354.92f, heli.transform.eulerAngles.y, 2);
 		Assert.Equal(new Vector3(15, 2.5f, 2.5f), humvee.HumVee.GetComponent<Rigidbody>().velocity);
 		Assert.True(humvee.HumVee.transform.GetChild(0).gameObject.activeSelf);
 	}

@@ -125,7 +125,7 @@ trainEnemyBehaviour.PlayDieSound();
 if(trainEnemyBehaviour.EnemyType != TrainEnemyBehaviour.Type.Hijacking)
 {
 
-GameObject newDead = (GameObject)Instantiate(deadbody[0], transform.position, transform.rotation);
+GameObject newDead = Instantiate(deadbody[0], transform.position, transform.rotation);
 
 newDead.transform.parent= transform.parent;
 newDead.GetComponent<RagdollForce>().startingVelocity = direction.normalized;

@@ -339,7 +339,7 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 		// Destroy takes effect at the end of the frame, so transform is still readable for the
 		// ragdoll below.
 		Destroy(gameObject);
-		GameObject obj = (GameObject)Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
+		GameObject obj = Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
 		obj.transform.parent = transform.parent;
 		GamePlayController temp = FindObjectOfType<GamePlayController>();
 		if(temp !=null)
@@ -353,7 +353,7 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 	public void EscapeCivilian()
 	{
 		Destroy(gameObject);
-		GameObject obj = (GameObject)Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
+		GameObject obj = Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
 		obj.transform.parent = transform.parent;
 		RunCivilian();
 		PlayDieSound();
@@ -361,7 +361,7 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 
 	public void DieHeliAnim()
 	{
-		GameObject obj = (GameObject)Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
+		GameObject obj = Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
 		obj.transform.parent = transform.parent;
 		PlayDieSound();
 	}

@@ -132,8 +132,8 @@ newDead.GetComponent<RagdollForce>().startingVelocity = direction.normalized;
 
 CopyTransformsRecurse(transform,newDead);
 
-// Only the first Type member's ragdoll is removed after 2.5 s.
-if(trainEnemyBehaviour.EnemyType == default(TrainEnemyBehaviour.Type))
+// Only a Walking enemy's ragdoll is removed after 2.5 s.
+if(trainEnemyBehaviour.EnemyType == TrainEnemyBehaviour.Type.Walking)
  {
 Destroy(newDead, 2.5f);
 }

@@ -243,8 +243,7 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 		if(EnemyType ==Type.Walking)
 		{
 			// The integer overload excludes the maximum, so the pause lasts 6 to 9 seconds.
-			int Time = Random.Range(6,10);
-			Invoke("Change",Time);
+			Invoke("Change",Random.Range(6,10));
 		}
 	}
 
@@ -255,8 +254,7 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 		trainEnimController.playRunAnim();
 		PlayWalkSound();
 		// Picks waypoint 0, 1 or 2 at random, possibly the one just reached.
-		int Num = Random.Range(0,3);
-		CurrentPos = Num;
+		CurrentPos = Random.Range(0,3);
 		if(EnemyType ==Type.WalkingAtStart)
 		{
 			EnemyType = Type.Walking;

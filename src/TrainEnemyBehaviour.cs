@@ -309,11 +309,11 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 				AudioSource.PlayClipAtPoint(FemaleDieSound,Camera.main.transform.position);
 			}
 		}
-		CivilianHandler temp = FindObjectOfType<CivilianHandler>();
-		if(temp!=null)
+		CivilianHandler civilianHandler = FindObjectOfType<CivilianHandler>();
+		if(civilianHandler!=null)
 		{
 			// Stops the hostage's help calls once it is dead.
-			temp.CancelInvoke("PlayHelpSound");
+			civilianHandler.CancelInvoke("PlayHelpSound");
 		}
 
 
@@ -325,10 +325,10 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 	void JustHandsUp()
 	{
 		trainEnimController.PlayDeathAnim();
-		GamePlayController temp = FindObjectOfType<GamePlayController>();
-		if(temp !=null)
+		GamePlayController gamePlayController = FindObjectOfType<GamePlayController>();
+		if(gamePlayController !=null)
 		{
-			temp.GameIsOver();
+			gamePlayController.GameIsOver();
 		}
 	}
 
@@ -339,10 +339,10 @@ public class TrainEnemyBehaviour : MonoBehaviour {
 		Destroy(gameObject);
 		GameObject obj = Instantiate(RagDollOfHijacking,transform.position,transform.rotation);
 		obj.transform.parent = transform.parent;
-		GamePlayController temp = FindObjectOfType<GamePlayController>();
-		if(temp !=null)
+		GamePlayController gamePlayController = FindObjectOfType<GamePlayController>();
+		if(gamePlayController !=null)
 		{
-			temp.GameIsOver();
+			gamePlayController.GameIsOver();
 		}
 		PlayDieSound();
 
